@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using App.TubeSizing;
+using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 
 [CompilationMapping(SourceConstructFlags.Module)]
@@ -47,6 +48,42 @@ public static partial class Script
             // application goes through the wrapper closures. InvokeFast then applies all three
             // arguments together.
             return FSharpFunc<string, double>.InvokeFast<string, string>(new Script.Calculate.PartialNameFunc(fmt), name, quantity, unit);
+        }
+
+        public static Script.Calculate.Result createResult(string name, string unit, double quantity)
+        {
+            return new Script.Calculate.Result(name, quantity, unit);
+        }
+
+        /// <summary>
+        /// Weight in kg from age in years: (age + 4) x 2.
+        /// </summary>
+        public static double weightFromAge(double age)
+        {
+            return (age + 4.0) * 2.0;
+        }
+
+        /// <summary>
+        /// Tube size (internal diameter, mm) from age in years: age / 4 + 4.
+        /// </summary>
+        public static double tubeSizeFromAge(double age)
+        {
+            return age / 4.0 + 4.0;
+        }
+
+        /// <summary>
+        /// Tube length in cm from age in years: age / 2 + 12 oral, age / 2 + 15 nasal.
+        /// </summary>
+        public static double tubeLength(Script.Calculate.TubePosition position, double age)
+        {
+            if (position.Tag == 1)
+            {
+                return age / 2.0 + 15.0;
+            }
+            else
+            {
+                return age / 2.0 + 12.0;
+            }
         }
 
         [CompilationMapping(SourceConstructFlags.Value)]
@@ -199,6 +236,16 @@ public static partial class Script
             {
                 return TubeCalculator.NasalLengthReport;
             }
+        }
+
+        /// <summary>
+        /// Applies the age text to each result function in turn: age, weight, tube size, then oral
+        /// and nasal tube length.
+        /// </summary>
+        public static FSharpList<Script.Calculate.Result> calcAll(string s)
+        {
+            FSharpList<FSharpFunc<string, Script.Calculate.Result>> functions = ListModule.OfArray(new FSharpFunc<string, Script.Calculate.Result>[] { Script.Calculate.ageResult, Script.Calculate.weightFromAgeResult, Script.Calculate.tubeSizeFromAgeResult, Script.Calculate.tubeLengthOralFromAgeResult, Script.Calculate.tubeLengthNasalFromAgeResult });
+            return ListModule.Map<FSharpFunc<string, Script.Calculate.Result>, Script.Calculate.Result>(new Script.Calculate.ResultApplier(s), functions);
         }
 
         /// <summary>
@@ -1131,6 +1178,11 @@ public static partial class Script
             {
                 this.argument = argument;
             }
+
+            public override Script.Calculate.Result Invoke(FSharpFunc<string, Script.Calculate.Result> f)
+            {
+                return f.Invoke(argument);
+            }
         }
     }
     [CompilationMapping(SourceConstructFlags.Module)]
@@ -1222,6 +1274,18 @@ public static partial class Script
             {
                 return Script.String.apply<FSharpFunc<char[], string[]>>(splitFunction, s);
             }
+        }
+        /// <summary>
+        /// Splits on single spaces through split, keeping empty parts.
+        /// </summary>
+        public static string[] splitAtSpace(string s)
+        {
+            return Script.String.split.Invoke(s).Invoke(new char[] { ' ' });
+        }
+
+        public static T apply<T>(FSharpFunc<string, T> f, string s)
+        {
+            return f.Invoke(s);
         }
         /// <summary>
         /// A curried split: text first, then the separator characters.

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using App.TubeSizing;
+using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 
 namespace apls
@@ -31,6 +32,24 @@ namespace apls
       // 20.000000 kg".
       return FSharpFunc<string, double>.InvokeFast<string, string>(new Calculate.PartialFormatter(printFormatToString), name, quantity, unit);
     }
+
+    public static Calculate.Result createResult(string name, string unit, double quantity) => new Calculate.Result(name, quantity, unit);
+
+    /// <summary>
+    /// Weight in kg from age in years: (age + 4) x 2.
+    /// </summary>
+    public static double weightFromAge(double age) => (age + 4.0) * 2.0;
+
+    /// <summary>
+    /// Tube size (internal diameter, mm) from age in years: age / 4 + 4.
+    /// </summary>
+    public static double tubeSizeFromAge(double age) => age / 4.0 + 4.0;
+
+    /// <summary>
+    /// Tube length in cm from age in years: age / 2 + 12 oral, age / 2 + 15 nasal.
+    /// </summary>
+    public static double tubeLength(Calculate.TubePosition position, double age) =>
+      position.Tag == 1 ? age / 2.0 + 15.0 : age / 2.0 + 12.0;
 
     /// <summary>
     /// Each createResult* property hands out a curried factory taking the unit first and then the
@@ -85,6 +104,13 @@ namespace apls
     public static FSharpFunc<string, double> tubeLengthNasalFromAgeString => CalculationFunctions.NasalTubeLengthDose;
 
     public static FSharpFunc<string, Calculate.Result> tubeLengthNasalFromAgeResult => CalculationFunctions.NasalTubeLengthResult;
+
+    /// <summary>
+    /// Applies the age text to each result function in turn: age, weight, tube size, then oral and
+    /// nasal tube length.
+    /// </summary>
+    public static FSharpList<Calculate.Result> calcAll(string s) =>
+      ListModule.Map(new Calculate.ResultApplier(s), ListModule.OfArray(new FSharpFunc<string, Calculate.Result>[] { ageResult, weightFromAgeResult, tubeSizeFromAgeResult, tubeLengthOralFromAgeResult, tubeLengthNasalFromAgeResult }));
 
     // Define a type to store our results with units
     [Serializable]
@@ -738,6 +764,8 @@ namespace apls
       public readonly string InputText;
 
       public ResultApplier(string inputText) => this.InputText = inputText;
+
+      public override Calculate.Result Invoke(FSharpFunc<string, Calculate.Result> f) => f.Invoke(this.InputText);
     }
   }
 }

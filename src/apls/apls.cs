@@ -49,6 +49,17 @@ public static partial class String
   public static Microsoft.FSharp.Core.FSharpFunc<System.String, Microsoft.FSharp.Core.FSharpFunc<System.Char[], System.String[]>> split{get{return App.TubeSizing.CalculationFunctions.SplitWords;}}
 
   /// <summary>
+  /// Splits on single spaces through split, keeping empty parts.
+  /// </summary>
+  public static System.String[] splitAtSpace(System.String s) {
+      return String.split.Invoke(s).Invoke(new System.Char[] { ' ' }) ;
+  }
+
+  public static T apply<T>(Microsoft.FSharp.Core.FSharpFunc<System.String, T> f, System.String s) {
+      return f.Invoke(s) ;
+  }
+
+  /// <summary>
   /// Holds the text between the two applications, so the text can be supplied before the
   /// separators.
   /// </summary>
