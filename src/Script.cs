@@ -1189,9 +1189,9 @@ public static partial class Script
     public static class Parse
     {
         /// <summary>
-        /// Accepts either a bare number or a number followed by one more space-separated word; only
-        /// the first token is parsed, so any second word is ignored and adds no scaling. Any other
-        /// word count fails with "Could not parse age".
+        /// Accepts either a bare number or a number followed by one more space-separated word; a
+        /// second word of months, weeks or days turns the number into years, and any other second
+        /// word leaves it in years. Any other word count fails with "Could not parse age".
         /// </summary>
         public static double parseAgeFromString(string s)
         {
@@ -1207,9 +1207,15 @@ public static partial class Script
             }
             else if (parts.Length == 2)
             {
-                // The second token is dropped without being checked, so "3 years" and "3 months"
-                // both give 3.0. Any conversion by unit has to happen here.
-                return double.Parse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture);
+                // The second token names the unit, so "3 years" gives 3.0 and "3 months" 0.25.
+                double age = double.Parse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture);
+                switch (parts[1].ToLowerInvariant())
+                {
+                    case "month": case "months": return age / 12.0;
+                    case "week": case "weeks": return age / 52.0;
+                    case "day": case "days": return age / 365.0;
+                    default: return age;
+                }
             }
             else
             {

@@ -7,7 +7,8 @@ public static class Parse
 {
 
   /// <summary>
-  /// Reads the leading number of an age string and returns it as a double. It throws when the text
+  /// Reads the leading number of an age string and returns it in years, turning months, weeks or
+  /// days named by a second word into years. It throws when the text
   /// splits into more than two space-separated tokens.
   /// </summary>
   public static double parseAgeFromString(System.String s) {
@@ -21,11 +22,17 @@ public static class Parse
       }
       else
       {
-          // With two tokens only the first is parsed and the second is never checked. "2 months"
-          // and "2 years" both yield 2.
+          // With two tokens the second names the unit: "2 years" yields 2 and "2 months" 2 / 12.
           if (list.Length == 2)
           {
-              return Double.Parse(list[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture) ;
+              double age = Double.Parse(list[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture) ;
+              switch (list[1].ToLowerInvariant())
+              {
+                  case "month": case "months": return age / 12.0 ;
+                  case "week": case "weeks": return age / 52.0 ;
+                  case "day": case "days": return age / 365.0 ;
+                  default: return age ;
+              }
           }
           else
           {

@@ -19,6 +19,9 @@ namespace Apls.Tests
     [Theory]
     [InlineData("2", 2.0)]
     [InlineData("10 years", 10.0)]
+    [InlineData("6 Months", 0.5)]
+    [InlineData("26 weeks", 0.5)]
+    [InlineData("365 days", 1.0)]
     public void Parse_reads_the_leading_number(string text, double age)
     {
       Assert.Equal(age, Script.Parse.parseAgeFromString(text));
