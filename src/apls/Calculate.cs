@@ -72,20 +72,11 @@ namespace apls
 
     public static FSharpFunc<string, Calculate.Result> ageResult => CalculationFunctions.AgeResult;
 
-    /// <summary>
-    /// Despite the property name, this returns the value produced by CalculationFunctions.AgeDose;
-    /// the names of these properties and of their targets do not line up one to one, so check the
-    /// target before relying on the name.
-    /// </summary>
-    public static FSharpFunc<string, double> weightFromAgeString => CalculationFunctions.AgeDose;
+    public static FSharpFunc<string, double> weightFromAgeString => CalculationFunctions.WeightFromAgeString;
 
     public static FSharpFunc<string, Calculate.Result> weightFromAgeResult => CalculationFunctions.WeightResult;
 
-    /// <summary>
-    /// Returns CalculationFunctions.WeightDose under a tube-size name; see the note on
-    /// weightFromAgeString.
-    /// </summary>
-    public static FSharpFunc<string, double> tubeSizeFromAgeString => CalculationFunctions.WeightDose;
+    public static FSharpFunc<string, double> tubeSizeFromAgeString => CalculationFunctions.TubeSizeFromAgeString;
 
     public static FSharpFunc<string, Calculate.Result> tubeSizeFromAgeResult => CalculationFunctions.TubeSizeResult;
 
@@ -93,15 +84,15 @@ namespace apls
     /// Takes an already parsed age as a double, whereas the *FromAgeString members take the raw
     /// text and parse it first.
     /// </summary>
-    public static FSharpFunc<double, double> tubeLengthOralFromAge => CalculationFunctions.OralTubeDepth;
+    public static FSharpFunc<double, double> tubeLengthOralFromAge => CalculationFunctions.OralTubeLengthFromAge;
 
-    public static FSharpFunc<string, double> tubeLengthOralFromAgeString => CalculationFunctions.OralTubeLengthDose;
+    public static FSharpFunc<string, double> tubeLengthOralFromAgeString => CalculationFunctions.OralTubeLengthFromAgeString;
 
     public static FSharpFunc<string, Calculate.Result> tubeLengthOralFromAgeResult => CalculationFunctions.OralTubeLengthResult;
 
-    public static FSharpFunc<double, double> tubeLengthNasalFromAge => CalculationFunctions.NasalTubeDepth;
+    public static FSharpFunc<double, double> tubeLengthNasalFromAge => CalculationFunctions.NasalTubeLengthFromAge;
 
-    public static FSharpFunc<string, double> tubeLengthNasalFromAgeString => CalculationFunctions.NasalTubeLengthDose;
+    public static FSharpFunc<string, double> tubeLengthNasalFromAgeString => CalculationFunctions.NasalTubeLengthFromAgeString;
 
     public static FSharpFunc<string, Calculate.Result> tubeLengthNasalFromAgeResult => CalculationFunctions.NasalTubeLengthResult;
 

@@ -165,31 +165,31 @@ namespace App.TubeSizing
     internal static readonly Microsoft.FSharp.Core.FSharpFunc<System.String, apls.Calculate.Result> AgeResult = new apls.Calculate.ComposedResultOne( new apls.Calculate.AgeParserOne(  ), apls.Calculate.createResultAge.Invoke( "year" ) ) ;
 
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly Microsoft.FSharp.Core.FSharpFunc<System.String, System.Double> AgeDose = new apls.Calculate.ComposedDoubleOne( new apls.Calculate.AgeParserTwo(  ), new apls.Calculate.WeightFromAgeFunction(  ) ) ;
+    internal static readonly Microsoft.FSharp.Core.FSharpFunc<System.String, System.Double> WeightFromAgeString = new apls.Calculate.ComposedDoubleOne( new apls.Calculate.AgeParserTwo(  ), new apls.Calculate.WeightFromAgeFunction(  ) ) ;
 
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal static readonly Microsoft.FSharp.Core.FSharpFunc<System.String, apls.Calculate.Result> WeightResult = new apls.Calculate.ComposedResultTwo( apls.Calculate.weightFromAgeString, apls.Calculate.createResultWeight.Invoke( "kg" ) ) ;
 
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly Microsoft.FSharp.Core.FSharpFunc<System.String, System.Double> WeightDose = new apls.Calculate.ComposedDoubleTwo( new apls.Calculate.AgeParserThree(  ), new apls.Calculate.TubeSizeFromAgeFunction(  ) ) ;
+    internal static readonly Microsoft.FSharp.Core.FSharpFunc<System.String, System.Double> TubeSizeFromAgeString = new apls.Calculate.ComposedDoubleTwo( new apls.Calculate.AgeParserThree(  ), new apls.Calculate.TubeSizeFromAgeFunction(  ) ) ;
 
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal static readonly Microsoft.FSharp.Core.FSharpFunc<System.String, apls.Calculate.Result> TubeSizeResult = new apls.Calculate.ComposedResultThree( apls.Calculate.tubeSizeFromAgeString, apls.Calculate.createResultTubeSize.Invoke( "" ) ) ;
 
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly Microsoft.FSharp.Core.FSharpFunc<System.Double, System.Double> OralTubeDepth = new apls.Calculate.TubeLengthAtPositionOne( apls.Calculate.TubePosition.Oral ) ;
+    internal static readonly Microsoft.FSharp.Core.FSharpFunc<System.Double, System.Double> OralTubeLengthFromAge = new apls.Calculate.TubeLengthAtPositionOne( apls.Calculate.TubePosition.Oral ) ;
 
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly Microsoft.FSharp.Core.FSharpFunc<System.String, System.Double> OralTubeLengthDose = new apls.Calculate.ComposedDoubleThree( new apls.Calculate.AgeParserFour(  ), apls.Calculate.tubeLengthOralFromAge ) ;
+    internal static readonly Microsoft.FSharp.Core.FSharpFunc<System.String, System.Double> OralTubeLengthFromAgeString = new apls.Calculate.ComposedDoubleThree( new apls.Calculate.AgeParserFour(  ), apls.Calculate.tubeLengthOralFromAge ) ;
 
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal static readonly Microsoft.FSharp.Core.FSharpFunc<System.String, apls.Calculate.Result> OralTubeLengthResult = new apls.Calculate.ComposedResultFour( apls.Calculate.tubeLengthOralFromAgeString, apls.Calculate.createResultTubeLengthOral.Invoke( "cm" ) ) ;
 
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly Microsoft.FSharp.Core.FSharpFunc<System.Double, System.Double> NasalTubeDepth = new apls.Calculate.TubeLengthAtPositionTwo( apls.Calculate.TubePosition.Nasal ) ;
+    internal static readonly Microsoft.FSharp.Core.FSharpFunc<System.Double, System.Double> NasalTubeLengthFromAge = new apls.Calculate.TubeLengthAtPositionTwo( apls.Calculate.TubePosition.Nasal ) ;
 
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly Microsoft.FSharp.Core.FSharpFunc<System.String, System.Double> NasalTubeLengthDose = new apls.Calculate.ComposedDoubleFour( new apls.Calculate.AgeParserFive(  ), apls.Calculate.tubeLengthNasalFromAge ) ;
+    internal static readonly Microsoft.FSharp.Core.FSharpFunc<System.String, System.Double> NasalTubeLengthFromAgeString = new apls.Calculate.ComposedDoubleFour( new apls.Calculate.AgeParserFive(  ), apls.Calculate.tubeLengthNasalFromAge ) ;
 
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal static readonly Microsoft.FSharp.Core.FSharpFunc<System.String, apls.Calculate.Result> NasalTubeLengthResult = new apls.Calculate.ComposedResultFive( apls.Calculate.tubeLengthNasalFromAgeString, apls.Calculate.createResultTubeLengthNasal.Invoke( "cm" ) ) ;
