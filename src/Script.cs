@@ -91,7 +91,7 @@ public static partial class Script
         {
             get
             {
-                return TubeCalculator.AgeLookupResult;
+                return TubeCalculator.AgeResultFactory;
             }
         }
 
@@ -100,7 +100,7 @@ public static partial class Script
         {
             get
             {
-                return TubeCalculator.WeightLookupResult;
+                return TubeCalculator.WeightResultFactory;
             }
         }
 
@@ -109,7 +109,7 @@ public static partial class Script
         {
             get
             {
-                return TubeCalculator.TubeSizeLookupResult;
+                return TubeCalculator.TubeSizeResultFactory;
             }
         }
 
@@ -118,7 +118,7 @@ public static partial class Script
         {
             get
             {
-                return TubeCalculator.OralLengthLookupResult;
+                return TubeCalculator.OralLengthResultFactory;
             }
         }
 
@@ -127,7 +127,7 @@ public static partial class Script
         {
             get
             {
-                return TubeCalculator.NasalLengthLookupResult;
+                return TubeCalculator.NasalLengthResultFactory;
             }
         }
 

@@ -22,19 +22,19 @@ namespace App.TubeSizing
     /// length oral", "tube length nasal") are the names shown on each result.
     /// </summary>
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      internal static readonly FSharpFunc<string, FSharpFunc<double, global::Script.Calculate.Result>> AgeLookupResult;
+      internal static readonly FSharpFunc<string, FSharpFunc<double, global::Script.Calculate.Result>> AgeResultFactory;
 
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      internal static readonly FSharpFunc<string, FSharpFunc<double, global::Script.Calculate.Result>> WeightLookupResult;
+      internal static readonly FSharpFunc<string, FSharpFunc<double, global::Script.Calculate.Result>> WeightResultFactory;
 
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      internal static readonly FSharpFunc<string, FSharpFunc<double, global::Script.Calculate.Result>> TubeSizeLookupResult;
+      internal static readonly FSharpFunc<string, FSharpFunc<double, global::Script.Calculate.Result>> TubeSizeResultFactory;
 
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      internal static readonly FSharpFunc<string, FSharpFunc<double, global::Script.Calculate.Result>> OralLengthLookupResult;
+      internal static readonly FSharpFunc<string, FSharpFunc<double, global::Script.Calculate.Result>> OralLengthResultFactory;
 
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      internal static readonly FSharpFunc<string, FSharpFunc<double, global::Script.Calculate.Result>> NasalLengthLookupResult;
+      internal static readonly FSharpFunc<string, FSharpFunc<double, global::Script.Calculate.Result>> NasalLengthResultFactory;
 
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       internal static readonly FSharpFunc<string, global::Script.Calculate.Result> AgeReport;
@@ -95,31 +95,31 @@ namespace App.TubeSizing
 
       global::Script.Calculate.NamedResultFactoryOne ageFactory = new global::Script.Calculate.NamedResultFactoryOne(u);
 
-      global::App.TubeSizing.TubeCalculator.AgeLookupResult = ageFactory;
+      global::App.TubeSizing.TubeCalculator.AgeResultFactory = ageFactory;
 
       string u1 = "weight";
 
       global::Script.Calculate.NamedResultFactoryTwo weightFactory = new global::Script.Calculate.NamedResultFactoryTwo(u1);
 
-      global::App.TubeSizing.TubeCalculator.WeightLookupResult = weightFactory;
+      global::App.TubeSizing.TubeCalculator.WeightResultFactory = weightFactory;
 
       string u2 = "tube size";
 
       global::Script.Calculate.NamedResultFactoryThree tubeSizeFactory = new global::Script.Calculate.NamedResultFactoryThree(u2);
 
-      global::App.TubeSizing.TubeCalculator.TubeSizeLookupResult = tubeSizeFactory;
+      global::App.TubeSizing.TubeCalculator.TubeSizeResultFactory = tubeSizeFactory;
 
       string u3 = "tube length oral";
 
       global::Script.Calculate.NamedResultFactoryFour oralLengthFactory = new global::Script.Calculate.NamedResultFactoryFour(u3);
 
-      global::App.TubeSizing.TubeCalculator.OralLengthLookupResult = oralLengthFactory;
+      global::App.TubeSizing.TubeCalculator.OralLengthResultFactory = oralLengthFactory;
 
       string u4 = "tube length nasal";
 
       global::Script.Calculate.NamedResultFactoryFive nasalLengthFactory = new global::Script.Calculate.NamedResultFactoryFive(u4);
 
-      global::App.TubeSizing.TubeCalculator.NasalLengthLookupResult = nasalLengthFactory;
+      global::App.TubeSizing.TubeCalculator.NasalLengthResultFactory = nasalLengthFactory;
 
       // Each pipeline gets its own parser instance, so parsing behaviour can differ per result.
       FSharpFunc<string, double> ageParser = new global::Script.Calculate.AgeStringParser();
