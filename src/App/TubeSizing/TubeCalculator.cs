@@ -83,149 +83,61 @@ namespace App.TubeSizing
     /// </summary>
     static TubeCalculator()
     {
-      FSharpFunc<string, FSharpFunc<char[], string[]>> splitFactory = new global::Script.String.SplitFactory();
-
-      global::Script.String.ApplySplitFunc splitFunc = new global::Script.String.ApplySplitFunc(splitFactory);
-
-      global::App.TubeSizing.TubeCalculator.SplitWords = splitFunc;
+      SplitWords = new global::Script.String.ApplySplitFunc(new global::Script.String.SplitFactory());
 
       // These labels are passed to the result factories and appear in output; changing the text
       // changes what the user reads.
-      string u = "age";
+      AgeResultFactory = new global::Script.Calculate.NamedResultFactoryOne("age");
 
-      global::Script.Calculate.NamedResultFactoryOne ageFactory = new global::Script.Calculate.NamedResultFactoryOne(u);
+      WeightResultFactory = new global::Script.Calculate.NamedResultFactoryTwo("weight");
 
-      global::App.TubeSizing.TubeCalculator.AgeResultFactory = ageFactory;
+      TubeSizeResultFactory = new global::Script.Calculate.NamedResultFactoryThree("tube size");
 
-      string u1 = "weight";
+      OralLengthResultFactory = new global::Script.Calculate.NamedResultFactoryFour("tube length oral");
 
-      global::Script.Calculate.NamedResultFactoryTwo weightFactory = new global::Script.Calculate.NamedResultFactoryTwo(u1);
-
-      global::App.TubeSizing.TubeCalculator.WeightResultFactory = weightFactory;
-
-      string u2 = "tube size";
-
-      global::Script.Calculate.NamedResultFactoryThree tubeSizeFactory = new global::Script.Calculate.NamedResultFactoryThree(u2);
-
-      global::App.TubeSizing.TubeCalculator.TubeSizeResultFactory = tubeSizeFactory;
-
-      string u3 = "tube length oral";
-
-      global::Script.Calculate.NamedResultFactoryFour oralLengthFactory = new global::Script.Calculate.NamedResultFactoryFour(u3);
-
-      global::App.TubeSizing.TubeCalculator.OralLengthResultFactory = oralLengthFactory;
-
-      string u4 = "tube length nasal";
-
-      global::Script.Calculate.NamedResultFactoryFive nasalLengthFactory = new global::Script.Calculate.NamedResultFactoryFive(u4);
-
-      global::App.TubeSizing.TubeCalculator.NasalLengthResultFactory = nasalLengthFactory;
+      NasalLengthResultFactory = new global::Script.Calculate.NamedResultFactoryFive("tube length nasal");
 
       // Each pipeline gets its own parser instance, so parsing behaviour can differ per result.
-      FSharpFunc<string, double> ageParser = new global::Script.Calculate.AgeStringParser();
-
-      FSharpFunc<double, global::Script.Calculate.Result> createResultAge = global::Script.Calculate.createResultAge.Invoke("year");
-
-      global::Script.Calculate.ParseAndCreateResultOne ageReport = new global::Script.Calculate.ParseAndCreateResultOne(ageParser, createResultAge);
-
-      global::App.TubeSizing.TubeCalculator.AgeReport = ageReport;
-
-      FSharpFunc<string, double> weightAgeParser = new global::Script.Calculate.AgeStringParserTwo();
-
-      FSharpFunc<double, double> weightFromAgeFunc = new global::Script.Calculate.WeightFromAgeFunc();
+      AgeReport = new global::Script.Calculate.ParseAndCreateResultOne(new global::Script.Calculate.AgeStringParser(), global::Script.Calculate.createResultAge.Invoke("year"));
 
       // Composes parsing with the age-to-weight function: the string is parsed first and the
       // number passed on.
-      global::Script.Calculate.ParseThenWeight weightFromAge = new global::Script.Calculate.ParseThenWeight(weightAgeParser, weightFromAgeFunc);
-
-      global::App.TubeSizing.TubeCalculator.WeightFromAge = weightFromAge;
-
-      FSharpFunc<string, double> weightFromAgeString = global::Script.Calculate.weightFromAgeString;
-
-      FSharpFunc<double, global::Script.Calculate.Result> createResultWeight = global::Script.Calculate.createResultWeight.Invoke("kg");
+      WeightFromAge = new global::Script.Calculate.ParseThenWeight(new global::Script.Calculate.AgeStringParserTwo(), new global::Script.Calculate.WeightFromAgeFunc());
 
       // The report is built from Script.Calculate.weightFromAgeString, not from the WeightFromAge
       // field assigned above; changing that field does not change what WeightReport computes.
-      global::Script.Calculate.ParseAndCreateResultTwo weightReport = new global::Script.Calculate.ParseAndCreateResultTwo(weightFromAgeString, createResultWeight);
+      WeightReport = new global::Script.Calculate.ParseAndCreateResultTwo(global::Script.Calculate.weightFromAgeString, global::Script.Calculate.createResultWeight.Invoke("kg"));
 
-      global::App.TubeSizing.TubeCalculator.WeightReport = weightReport;
-
-      FSharpFunc<string, double> tubeSizeAgeParser = new global::Script.Calculate.AgeStringParserThree();
-
-      FSharpFunc<double, double> tubeSizeFromAgeFunc = new global::Script.Calculate.TubeSizeFromAgeFunc();
-
-      global::Script.Calculate.ParseThenTubeSize tubeSizeFromAge = new global::Script.Calculate.ParseThenTubeSize(tubeSizeAgeParser, tubeSizeFromAgeFunc);
-
-      global::App.TubeSizing.TubeCalculator.TubeSizeFromAge = tubeSizeFromAge;
-
-      FSharpFunc<string, double> tubeSizeFromAgeString = global::Script.Calculate.tubeSizeFromAgeString;
+      TubeSizeFromAge = new global::Script.Calculate.ParseThenTubeSize(new global::Script.Calculate.AgeStringParserThree(), new global::Script.Calculate.TubeSizeFromAgeFunc());
 
       // The tube size result is created with an empty unit string, unlike the others, which carry
       // "year", "kg" or "cm".
-      FSharpFunc<double, global::Script.Calculate.Result> createResultTubeSize = global::Script.Calculate.createResultTubeSize.Invoke("");
-
       // As with weight, this report uses Script.Calculate.tubeSizeFromAgeString rather than the
       // TubeSizeFromAge field.
-      global::Script.Calculate.ParseAndCreateResultThree tubeSizeReport = new global::Script.Calculate.ParseAndCreateResultThree(tubeSizeFromAgeString, createResultTubeSize);
-
-      global::App.TubeSizing.TubeCalculator.TubeSizeReport = tubeSizeReport;
-
-      global::Script.Calculate.TubePosition position = global::Script.Calculate.TubePosition.Oral;
+      TubeSizeReport = new global::Script.Calculate.ParseAndCreateResultThree(global::Script.Calculate.tubeSizeFromAgeString, global::Script.Calculate.createResultTubeSize.Invoke(""));
 
       // Oral and nasal lengths use different function types (TubeLengthFunc here,
       // TubeLengthClosure below), each fixed to one TubePosition at construction.
-      global::Script.Calculate.TubeLengthFunc oralPositionFunc = new global::Script.Calculate.TubeLengthFunc(position);
+      OralPositionFunc = new global::Script.Calculate.TubeLengthFunc(global::Script.Calculate.TubePosition.Oral);
 
-      global::App.TubeSizing.TubeCalculator.OralPositionFunc = oralPositionFunc;
-
-      FSharpFunc<string, double> oralAgeParser = new global::Script.Calculate.AgeStringParserFour();
-
-      FSharpFunc<double, double> tubeLengthOralFromAge = global::Script.Calculate.tubeLengthOralFromAge;
-
-      global::Script.Calculate.ParseThenTubeLength oralLengthFromAge = new global::Script.Calculate.ParseThenTubeLength(oralAgeParser, tubeLengthOralFromAge);
-
-      global::App.TubeSizing.TubeCalculator.OralLengthFromAge = oralLengthFromAge;
-
-      FSharpFunc<string, double> tubeLengthOralFromAgeString = global::Script.Calculate.tubeLengthOralFromAgeString;
-
-      FSharpFunc<double, global::Script.Calculate.Result> createResultTubeLengthOral = global::Script.Calculate.createResultTubeLengthOral.Invoke("cm");
+      OralLengthFromAge = new global::Script.Calculate.ParseThenTubeLength(new global::Script.Calculate.AgeStringParserFour(), global::Script.Calculate.tubeLengthOralFromAge);
 
       // Uses Script.Calculate.tubeLengthOralFromAgeString, independent of the OralLengthFromAge
       // field.
-      global::Script.Calculate.ParseAndCreateResultFour oralLengthReport = new global::Script.Calculate.ParseAndCreateResultFour(tubeLengthOralFromAgeString, createResultTubeLengthOral);
+      OralLengthReport = new global::Script.Calculate.ParseAndCreateResultFour(global::Script.Calculate.tubeLengthOralFromAgeString, global::Script.Calculate.createResultTubeLengthOral.Invoke("cm"));
 
-      global::App.TubeSizing.TubeCalculator.OralLengthReport = oralLengthReport;
+      NasalPositionFunc = new global::Script.Calculate.TubeLengthClosure(global::Script.Calculate.TubePosition.Nasal);
 
-      global::Script.Calculate.TubePosition position1 = global::Script.Calculate.TubePosition.Nasal;
-
-      global::Script.Calculate.TubeLengthClosure nasalPositionFunc = new global::Script.Calculate.TubeLengthClosure(position1);
-
-      global::App.TubeSizing.TubeCalculator.NasalPositionFunc = nasalPositionFunc;
-
-      FSharpFunc<string, double> nasalAgeParser = new global::Script.Calculate.AgeStringParserFive();
-
-      FSharpFunc<double, double> tubeLengthNasalFromAge = global::Script.Calculate.tubeLengthNasalFromAge;
-
-      global::Script.Calculate.ParseThenTubeLengthTwo nasalLengthFromAge = new global::Script.Calculate.ParseThenTubeLengthTwo(nasalAgeParser, tubeLengthNasalFromAge);
-
-      global::App.TubeSizing.TubeCalculator.NasalLengthFromAge = nasalLengthFromAge;
-
-      FSharpFunc<string, double> tubeLengthNasalFromAgeString = global::Script.Calculate.tubeLengthNasalFromAgeString;
-
-      FSharpFunc<double, global::Script.Calculate.Result> createResultTubeLengthNasal = global::Script.Calculate.createResultTubeLengthNasal.Invoke("cm");
+      NasalLengthFromAge = new global::Script.Calculate.ParseThenTubeLengthTwo(new global::Script.Calculate.AgeStringParserFive(), global::Script.Calculate.tubeLengthNasalFromAge);
 
       // Uses Script.Calculate.tubeLengthNasalFromAgeString, independent of the NasalLengthFromAge
       // field.
-      global::Script.Calculate.ParseAndCreateResultFive nasalLengthReport = new global::Script.Calculate.ParseAndCreateResultFive(tubeLengthNasalFromAgeString, createResultTubeLengthNasal);
-
-      global::App.TubeSizing.TubeCalculator.NasalLengthReport = nasalLengthReport;
-
-      FSharpFunc<global::Script.Calculate.Result, string> formatter = new global::Script.ResultFormatter();
+      NasalLengthReport = new global::Script.Calculate.ParseAndCreateResultFive(global::Script.Calculate.tubeLengthNasalFromAgeString, global::Script.Calculate.createResultTubeLengthNasal.Invoke("cm"));
 
       // The mapped list of formatted results is discarded, so this runs calcAll("2") and the
       // formatter once during type initialization for their effects only; any exception here
       // surfaces as a TypeInitializationException on first use of TubeCalculator.
-      Microsoft.FSharp.Collections.ListModule.Map<global::Script.Calculate.Result, string>(formatter, global::Script.Calculate.calcAll("2"));
+      Microsoft.FSharp.Collections.ListModule.Map<global::Script.Calculate.Result, string>(new global::Script.ResultFormatter(), global::Script.Calculate.calcAll("2"));
     }
   }
 }
