@@ -1219,8 +1219,8 @@ public static partial class Script
             }
             else
             {
-                // Empty input, or input with two spaces in a row, splits into an unexpected number
-                // of parts and ends up here rather than at double.Parse.
+                // Three or more words, or two words with two spaces between them, split into more
+                // parts than expected and end up here rather than at double.Parse.
                 return Operators.FailWith<double>("Could not parse age");
             }
         }

@@ -77,9 +77,9 @@ namespace App.TubeSizing
 
     /// <summary>
     /// Field order matters: each report pipeline reads Script.Calculate values
-    /// (weightFromAgeString, tubeSizeFromAgeString and the rest) rather than the fields assigned
-    /// just above, so reordering these blocks does not change what gets wired, but the final
-    /// calcAll call must stay last.
+    /// (weightFromAgeString, tubeSizeFromAgeString and the rest), which return the fields assigned
+    /// just above, so each report must be built after its field, and the final calcAll call must
+    /// stay last.
     /// </summary>
     static TubeCalculator()
     {
@@ -104,16 +104,16 @@ namespace App.TubeSizing
       // number passed on.
       WeightFromAge = new global::Script.Calculate.ParseThenWeight(new global::Script.Calculate.AgeStringParserTwo(), new global::Script.Calculate.WeightFromAgeFunc());
 
-      // The report is built from Script.Calculate.weightFromAgeString, not from the WeightFromAge
-      // field assigned above; changing that field does not change what WeightReport computes.
+      // The report reads the WeightFromAge field assigned above through
+      // Script.Calculate.weightFromAgeString.
       WeightReport = new global::Script.Calculate.ParseAndCreateResultTwo(global::Script.Calculate.weightFromAgeString, global::Script.Calculate.createResultWeight.Invoke("kg"));
 
       TubeSizeFromAge = new global::Script.Calculate.ParseThenTubeSize(new global::Script.Calculate.AgeStringParserThree(), new global::Script.Calculate.TubeSizeFromAgeFunc());
 
       // The tube size result is created with an empty unit string, unlike the others, which carry
       // "year", "kg" or "cm".
-      // As with weight, this report uses Script.Calculate.tubeSizeFromAgeString rather than the
-      // TubeSizeFromAge field.
+      // As with weight, this report reads the TubeSizeFromAge field through
+      // Script.Calculate.tubeSizeFromAgeString.
       TubeSizeReport = new global::Script.Calculate.ParseAndCreateResultThree(global::Script.Calculate.tubeSizeFromAgeString, global::Script.Calculate.createResultTubeSize.Invoke(""));
 
       // Oral and nasal lengths use different function types (TubeLengthFunc here,
@@ -122,16 +122,14 @@ namespace App.TubeSizing
 
       OralLengthFromAge = new global::Script.Calculate.ParseThenTubeLength(new global::Script.Calculate.AgeStringParserFour(), global::Script.Calculate.tubeLengthOralFromAge);
 
-      // Uses Script.Calculate.tubeLengthOralFromAgeString, independent of the OralLengthFromAge
-      // field.
+      // Reads the OralLengthFromAge field through Script.Calculate.tubeLengthOralFromAgeString.
       OralLengthReport = new global::Script.Calculate.ParseAndCreateResultFour(global::Script.Calculate.tubeLengthOralFromAgeString, global::Script.Calculate.createResultTubeLengthOral.Invoke("cm"));
 
       NasalPositionFunc = new global::Script.Calculate.TubeLengthClosure(global::Script.Calculate.TubePosition.Nasal);
 
       NasalLengthFromAge = new global::Script.Calculate.ParseThenTubeLengthTwo(new global::Script.Calculate.AgeStringParserFive(), global::Script.Calculate.tubeLengthNasalFromAge);
 
-      // Uses Script.Calculate.tubeLengthNasalFromAgeString, independent of the NasalLengthFromAge
-      // field.
+      // Reads the NasalLengthFromAge field through Script.Calculate.tubeLengthNasalFromAgeString.
       NasalLengthReport = new global::Script.Calculate.ParseAndCreateResultFive(global::Script.Calculate.tubeLengthNasalFromAgeString, global::Script.Calculate.createResultTubeLengthNasal.Invoke("cm"));
 
       // The mapped list of formatted results is discarded, so this runs calcAll("2") and the
