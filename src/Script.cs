@@ -37,10 +37,9 @@ public static partial class Script
         /// </summary>
         public static string resultToString(Script.Calculate.Result result)
         {
-            Script.Calculate.Result current = result;
-            string unit = current.Unit;
-            double quantity = current.Quantity;
-            string name = current.Name;
+            string unit = result.Unit;
+            double quantity = result.Quantity;
+            string name = result.Name;
             // The format is curried as name → quantity → unit. The argument order passed below
             // must match this "%s %f %s" order.
             FSharpFunc<string, FSharpFunc<double, FSharpFunc<string, string>>> fmt = ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<string, FSharpFunc<double, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<double, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, double, string>>("%s %f %s"));
@@ -305,40 +304,38 @@ public static partial class Script
                 // The same rule is applied from the other side in the next branch.
                 if (this == null)
                 {
-                    return (((object)obj == null) ? 0 : -1);
+                    return ((obj == null) ? 0 : -1);
                 }
                 else if (obj == null)
                 {
                     return 1;
                 }
-                int num;
-                num = string.CompareOrdinal(itemName, obj.itemName);
-                if (num < 0)
+                int nameComparison = string.CompareOrdinal(itemName, obj.itemName);
+                if (nameComparison < 0)
                 {
-                    return num;
+                    return nameComparison;
                 }
-                else if (num <= 0)
+                else if (nameComparison <= 0)
                 {
-                    int num2;
                     // Quantity is compared through the F# generic comparer, so NaN is handled by
                     // F# comparison rules rather than by a raw < test.
-                    num2 = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(LanguagePrimitives.GenericComparer, itemQuantity, obj.itemQuantity);
-                    if (num2 < 0)
+                    int quantityComparison = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(LanguagePrimitives.GenericComparer, itemQuantity, obj.itemQuantity);
+                    if (quantityComparison < 0)
                     {
-                        return num2;
+                        return quantityComparison;
                     }
-                    else if (num2 <= 0)
+                    else if (quantityComparison <= 0)
                     {
                         return string.CompareOrdinal(itemUnit, obj.itemUnit);
                     }
                     else
                     {
-                        return num2;
+                        return quantityComparison;
                     }
                 }
                 else
                 {
-                    return num;
+                    return nameComparison;
                 }
             }
 
@@ -356,38 +353,36 @@ public static partial class Script
                 Script.Calculate.Result other = (Script.Calculate.Result)obj;
                 if (this == null)
                 {
-                    return (((Script.Calculate.Result)obj == null) ? 0 : -1);
+                    return ((other == null) ? 0 : -1);
                 }
-                else if ((Script.Calculate.Result)obj == null)
+                else if (other == null)
                 {
                     return 1;
                 }
-                int num;
-                num = string.CompareOrdinal(itemName, other.itemName);
-                if (num < 0)
+                int nameComparison = string.CompareOrdinal(itemName, other.itemName);
+                if (nameComparison < 0)
                 {
-                    return num;
+                    return nameComparison;
                 }
-                else if (num <= 0)
+                else if (nameComparison <= 0)
                 {
-                    int num2;
-                    num2 = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, itemQuantity, other.itemQuantity);
-                    if (num2 < 0)
+                    int quantityComparison = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, itemQuantity, other.itemQuantity);
+                    if (quantityComparison < 0)
                     {
-                        return num2;
+                        return quantityComparison;
                     }
-                    else if (num2 <= 0)
+                    else if (quantityComparison <= 0)
                     {
                         return string.CompareOrdinal(itemUnit, other.itemUnit);
                     }
                     else
                     {
-                        return num2;
+                        return quantityComparison;
                     }
                 }
                 else
                 {
-                    return num;
+                    return nameComparison;
                 }
             }
 
@@ -400,11 +395,11 @@ public static partial class Script
             {
                 if (this != null)
                 {
-                    int num = 0;
-                    num = -1640531527 + (((object)itemUnit != null) ? itemUnit.GetHashCode() : 0) + ((num << 6) + (num >> 2));
-                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, itemQuantity) + ((num << 6) + (num >> 2)));
-                    num = -1640531527 + (((object)itemName != null) ? itemName.GetHashCode() : 0) + ((num << 6) + (num >> 2));
-                    return num;
+                    int hash = 0;
+                    hash = -1640531527 + ((itemUnit != null) ? itemUnit.GetHashCode() : 0) + ((hash << 6) + (hash >> 2));
+                    hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, itemQuantity) + ((hash << 6) + (hash >> 2)));
+                    hash = -1640531527 + ((itemName != null) ? itemName.GetHashCode() : 0) + ((hash << 6) + (hash >> 2));
+                    return hash;
                 }
                 else
                 {
@@ -421,10 +416,9 @@ public static partial class Script
             {
                 if (this != null)
                 {
-                    Script.Calculate.Result result = obj as Script.Calculate.Result;
-                    if (result != null)
+                    Script.Calculate.Result other = obj as Script.Calculate.Result;
+                    if (other != null)
                     {
-                        Script.Calculate.Result other = result;
                         // This uses ==, so a NaN quantity is never equal to itself under this
                         // overload.
                         return string.Equals(itemName, other.itemName) && itemQuantity == other.itemQuantity && string.Equals(itemUnit, other.itemUnit);
@@ -913,7 +907,7 @@ public static partial class Script
                 Script.Calculate.TubePosition other = (Script.Calculate.TubePosition)obj;
                 if (this != null)
                 {
-                    if ((Script.Calculate.TubePosition)obj != null)
+                    if (other != null)
                     {
                         int tag = _tag;
                         int tag2 = other.Tag;
@@ -931,7 +925,7 @@ public static partial class Script
                         return 1;
                     }
                 }
-                else if ((Script.Calculate.TubePosition)obj != null)
+                else if (other != null)
                 {
                     return -1;
                 }
@@ -945,18 +939,16 @@ public static partial class Script
             {
                 if (this != null)
                 {
-                    int result = 0;
                     // The hash equals the tag, so Oral hashes to 0 and Nasal to 1. A null receiver
                     // also hashes to 0.
                     if (Tag == 0)
                     {
-                        result = 0;
+                        return 0;
                     }
                     else
                     {
-                        result = 1;
+                        return 1;
                     }
-                    return result;
                 }
                 else
                 {
@@ -973,10 +965,9 @@ public static partial class Script
             {
                 if (this != null)
                 {
-                    Script.Calculate.TubePosition tubePosition = obj as Script.Calculate.TubePosition;
-                    if (tubePosition != null)
+                    Script.Calculate.TubePosition other = obj as Script.Calculate.TubePosition;
+                    if (other != null)
                     {
-                        Script.Calculate.TubePosition other = tubePosition;
                         int tag = _tag;
                         int tag2 = other.Tag;
                         return tag == tag2;
@@ -1258,8 +1249,7 @@ public static partial class Script
 
             public override FSharpFunc<char[], string[]> Invoke(string s)
             {
-                string text = s;
-                return new Script.String.SplitWithCharsFunc(text);
+                return new Script.String.SplitWithCharsFunc(s);
             }
         }
         /// <summary>
