@@ -75,7 +75,7 @@ public static partial class Script
         /// </summary>
         public static double tubeLength(Script.Calculate.TubePosition position, double age)
         {
-            if (position.Tag == 1)
+            if (position.IsNasal)
             {
                 return age / 2.0 + 15.0;
             }

@@ -49,7 +49,7 @@ namespace apls
     /// Tube length in cm from age in years: age / 2 + 12 oral, age / 2 + 15 nasal.
     /// </summary>
     public static double tubeLength(Calculate.TubePosition position, double age) =>
-      position.Tag == 1 ? age / 2.0 + 15.0 : age / 2.0 + 12.0;
+      position.IsNasal ? age / 2.0 + 15.0 : age / 2.0 + 12.0;
 
     /// <summary>
     /// Each createResult* property hands out a curried factory taking the unit first and then the
