@@ -14,9 +14,8 @@ namespace apls
     /// Formats a single Result as one line of text; the Result argument must not be null, since its
     /// fields are read without a check.
     /// </summary>
-    public static string resultToString(Calculate.Result _arg1)
+    public static string resultToString(Calculate.Result result)
     {
-      Calculate.Result result = _arg1;
       string unit = result.Unit;
       double quantity = result.Quantity;
       string name = result.Name;
@@ -376,12 +375,9 @@ namespace apls
 
       public override Calculate.Result Invoke(string x)
       {
-        FSharpFunc<string, double> ageParser = this.AgeParser;
-        FSharpFunc<double, Calculate.Result> resultBuilder = this.ResultBuilder;
-
         // Parses the age text first and feeds the parsed number to the builder; any failure from
         // parsing surfaces here before a Result is made.
-        return resultBuilder.Invoke(ageParser.Invoke(x));
+        return this.ResultBuilder.Invoke(this.AgeParser.Invoke(x));
       }
     }
 
@@ -415,12 +411,9 @@ namespace apls
 
       public override double Invoke(string x)
       {
-        FSharpFunc<string, double> firstStep = this.FirstStep;
-        FSharpFunc<double, double> secondStep = this.SecondStep;
-
         // Runs the first step and passes its output to the second, so the second step only ever
         // sees an age that has already been parsed.
-        return secondStep.Invoke(firstStep.Invoke(x));
+        return this.SecondStep.Invoke(this.FirstStep.Invoke(x));
       }
     }
 
@@ -438,10 +431,7 @@ namespace apls
 
       public override Calculate.Result Invoke(string x)
       {
-        FSharpFunc<string, double> ageParser = this.AgeParser;
-        FSharpFunc<double, Calculate.Result> resultBuilder = this.ResultBuilder;
-
-        return resultBuilder.Invoke(ageParser.Invoke(x));
+        return this.ResultBuilder.Invoke(this.AgeParser.Invoke(x));
       }
     }
 
@@ -475,10 +465,7 @@ namespace apls
 
       public override double Invoke(string x)
       {
-        FSharpFunc<string, double> firstStep = this.FirstStep;
-        FSharpFunc<double, double> secondStep = this.SecondStep;
-
-        return secondStep.Invoke(firstStep.Invoke(x));
+        return this.SecondStep.Invoke(this.FirstStep.Invoke(x));
       }
     }
 
@@ -496,10 +483,7 @@ namespace apls
 
       public override Calculate.Result Invoke(string x)
       {
-        FSharpFunc<string, double> ageParser = this.AgeParser;
-        FSharpFunc<double, Calculate.Result> resultBuilder = this.ResultBuilder;
-
-        return resultBuilder.Invoke(ageParser.Invoke(x));
+        return this.ResultBuilder.Invoke(this.AgeParser.Invoke(x));
       }
     }
 
@@ -551,7 +535,7 @@ namespace apls
 
       [SpecialName]
       [DebuggerNonUserCode]
-      internal object __DebugDisplay() => (object) ExtraTopLevelOperators.PrintFormatToString(
+      internal object __DebugDisplay() => ExtraTopLevelOperators.PrintFormatToString(
           new PrintfFormat<FSharpFunc<Calculate.TubePosition, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
 
       public int CompareTo(Calculate.TubePosition obj)
@@ -657,10 +641,7 @@ namespace apls
 
       public override double Invoke(string x)
       {
-        FSharpFunc<string, double> firstStep = this.FirstStep;
-        FSharpFunc<double, double> secondStep = this.SecondStep;
-
-        return secondStep.Invoke(firstStep.Invoke(x));
+        return this.SecondStep.Invoke(this.FirstStep.Invoke(x));
       }
     }
 
@@ -678,10 +659,7 @@ namespace apls
 
       public override Calculate.Result Invoke(string x)
       {
-        FSharpFunc<string, double> ageParser = this.AgeParser;
-        FSharpFunc<double, Calculate.Result> resultBuilder = this.ResultBuilder;
-
-        return resultBuilder.Invoke(ageParser.Invoke(x));
+        return this.ResultBuilder.Invoke(this.AgeParser.Invoke(x));
       }
     }
 
@@ -717,10 +695,7 @@ namespace apls
 
       public override double Invoke(string x)
       {
-        FSharpFunc<string, double> firstStep = this.FirstStep;
-        FSharpFunc<double, double> secondStep = this.SecondStep;
-
-        return secondStep.Invoke(firstStep.Invoke(x));
+        return this.SecondStep.Invoke(this.FirstStep.Invoke(x));
       }
     }
 
@@ -738,10 +713,7 @@ namespace apls
 
       public override Calculate.Result Invoke(string x)
       {
-        FSharpFunc<string, double> ageParser = this.AgeParser;
-        FSharpFunc<double, Calculate.Result> resultBuilder = this.ResultBuilder;
-
-        return resultBuilder.Invoke(ageParser.Invoke(x));
+        return this.ResultBuilder.Invoke(this.AgeParser.Invoke(x));
       }
     }
 
